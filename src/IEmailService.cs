@@ -1,0 +1,4 @@
+public interface IEmailService
+{
+    Task SendAsync(string to, string subject, string body);
+}
