@@ -61,6 +61,16 @@ namespace MIVAZA.Models
         public int DestinationCountryId { get; set; }
         public string SearchKey { get; set; } = string.Empty;
     }
+    public class SearchHsRequest
+    {
+        public int CountryId { get; set; }
+        public string searchKey { get; set; } = string.Empty;
+    }
+    public class SearchCALRAZORequest
+    {
+        public int countryId { get; set; }
+        public string searchKey { get; set; } = string.Empty;
+    }
     public class SearchCALRAZOInput
     {
         public int SourceCountryId { get; set; }

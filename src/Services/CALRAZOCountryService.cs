@@ -54,6 +54,20 @@ namespace MIVAZA.Services
             return calrazoCountry;
         }
 
+        public async Task<IEnumerable<CALRAZOCountryModel>> ListCALRAZOCountriesAsync(int calrazoId, int numOfItem, int pageNumber, string orderBy, string orderDirection)
+        {
+            _logger.LogInformation($"Listing CALRAZO Countries for CALRAZO ID: {calrazoId}");
+            var query = _context.CALRAZOCountries.Where(c => c.CalrazoId == calrazoId);
+            query = orderDirection == "DESC"
+                ? query.OrderByDescending(c => EF.Property<object>(c, orderBy))
+                : query.OrderBy(c => EF.Property<object>(c, orderBy));
+
+            return await query
+                .Skip(numOfItem * (pageNumber - 1))
+                .Take(numOfItem)
+                .ToListAsync();
+        }
+
         public async Task<CALRAZOCountryModel> UpdateCALRAZOCountryAsync(int calrazoCountryId, CALRAZOCountryInput input)
         {
             var existingCALRAZOCountry = await _context.CALRAZOCountries.FindAsync(calrazoCountryId);
