@@ -1,5 +1,5 @@
 using System.Net.Http.Headers;
-using System.Net.Http.Json;
+using System.Text.Json;
 using System.Security.Cryptography;
 using ClosedXML.Excel;
 using Microsoft.AspNetCore.Hosting;
@@ -73,11 +73,16 @@ public class ApiFactory : WebApplicationFactory<Program>
 
 public static class Http
 {
-    public static async Task<T> Read<T>(this HttpResponseMessage response)
+    /// <summary>Asserts a success status and returns the body as text.</summary>
+    public static async Task<string> Ok(this HttpResponseMessage response)
     {
-        Assert.True(response.IsSuccessStatusCode, $"{(int)response.StatusCode}: {await response.Content.ReadAsStringAsync()}");
-        return (await response.Content.ReadFromJsonAsync<T>())!;
+        var body = await response.Content.ReadAsStringAsync();
+        Assert.True(response.IsSuccessStatusCode, $"{(int)response.StatusCode}: {body}");
+        return body;
     }
+
+    public static async Task<T> Read<T>(this HttpResponseMessage response) =>
+        JsonSerializer.Deserialize<T>(await response.Ok(), JsonSerializerOptions.Web)!;
 
     /// <summary>An .xlsx workbook whose first sheet holds these rows, the first one the header.</summary>
     public static byte[] Sheet(params string[][] rows)
