@@ -68,15 +68,13 @@ namespace MIVAZA.Services
                 .ToListAsync();
         }
 
-        public async Task<CALRAZOCountryModel> UpdateCALRAZOCountryAsync(int calrazoCountryId, CALRAZOCountryInput input)
+        public async Task<CALRAZOCountryModel?> UpdateCALRAZOCountryAsync(int calrazoCountryId, CALRAZOCountryInput input)
         {
             var existingCALRAZOCountry = await _context.CALRAZOCountries.FindAsync(calrazoCountryId);
             if (existingCALRAZOCountry == null)
             {
                 _logger.LogWarning($"CALRAZO Country with ID {calrazoCountryId} not found for update.");
-                // Update throws for a missing id, while delete returns false, so callers must
-                // handle the two differently.
-                throw new KeyNotFoundException("CALRAZOCountry not found");
+                return null;
             }
 
             // Every field is replaced, including the foreign keys, so a link can be moved to

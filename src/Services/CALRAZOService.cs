@@ -76,8 +76,9 @@ namespace MIVAZA.Services
                 throw new KeyNotFoundException("CALRAZO not found");
             }
 
-            // SetValues copies every scalar property from the incoming CALRAZO, key included, so
-            // calrazo.CALRAZOId must equal calrazoId or EF Core throws when it sees a changed key.
+            // SetValues copies every scalar property from the incoming CALRAZO, key included, so the
+            // key is taken from the route first.
+            calrazo.CALRAZOId = calrazoId;
             _context.Entry(existingCALRAZO).CurrentValues.SetValues(calrazo);
             // A null DetailsJson from the caller leaves the stored value alone; an empty
             // dictionary still replaces it.
@@ -126,10 +127,11 @@ namespace MIVAZA.Services
 
         public async Task<IEnumerable<CALRAZO>> ListFTAsAsync(int numOfItem, int pageNumber, string orderBy, string orderDirection)
         {
-            // The lambda yields the same string for every row, so the order is not set by the
-            // orderBy column and paging across calls may return rows in any order.
-            return await _context.FTAs
-                .OrderBy(f => orderBy + (orderDirection == "desc" ? " desc" : " asc"))
+            var query = orderDirection == "desc"
+                ? _context.FTAs.OrderByDescending(f => EF.Property<object>(f, orderBy))
+                : _context.FTAs.OrderBy(f => EF.Property<object>(f, orderBy));
+
+            return await query
                 .Skip(numOfItem * (pageNumber - 1))
                 .Take(numOfItem)
                 .ToListAsync();

@@ -51,13 +51,13 @@ namespace MIVAZA.Services
             return calrazoType;
         }
 
-        public async Task<CALRAZOType> UpdateCALRAZOTypeAsync(int calrazoTypeId, CALRAZOTypeInput input)
+        public async Task<CALRAZOType?> UpdateCALRAZOTypeAsync(int calrazoTypeId, CALRAZOTypeInput input)
         {
             var calrazoType = await _context.CALRAZOTypes.FindAsync(calrazoTypeId);
             if (calrazoType == null)
             {
                 _logger.LogWarning($"CALRAZO type with ID {calrazoTypeId} not found for update.");
-                throw new KeyNotFoundException("CALRAZOType not found");
+                return null;
             }
 
             // CreatedBy is left untouched, so the original creator is kept after edits.

@@ -9,7 +9,7 @@ namespace MIVAZA.Services
         Task<CALRAZOCountryModel> CreateCALRAZOCountryAsync(CALRAZOCountryInput input);
         Task<CALRAZOCountryModel> GetCALRAZOCountryByIdAsync(int calrazoCountryId);
         Task<IEnumerable<CALRAZOCountryModel>> ListCALRAZOCountriesAsync(int calrazoId, int numOfItem, int pageNumber, string orderBy, string orderDirection);
-        Task<CALRAZOCountryModel> UpdateCALRAZOCountryAsync(int calrazoCountryId, CALRAZOCountryInput input);
+        Task<CALRAZOCountryModel?> UpdateCALRAZOCountryAsync(int calrazoCountryId, CALRAZOCountryInput input);
         Task<bool> DeleteCALRAZOCountryAsync(int calrazoCountryId);
     }
 }

@@ -39,13 +39,13 @@ namespace MIVAZA.Services
             return await _context.Languages.FindAsync(languageId);
         }
 
-        public async Task<LanguageModel> UpdateLanguageAsync(int languageId, LanguageModel language)
+        public async Task<LanguageModel?> UpdateLanguageAsync(int languageId, LanguageModel language)
         {
             var existingLanguage = await _context.Languages.FindAsync(languageId);
             if (existingLanguage == null)
             {
                 _logger.LogWarning($"Language with ID {languageId} not found for update.");
-                throw new KeyNotFoundException("Language not found");
+                return null;
             }
 
             existingLanguage.Name = language.Name;

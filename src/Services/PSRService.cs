@@ -50,13 +50,13 @@ namespace MIVAZA.Services
             return psr;
         }
 
-        public async Task<PSRModel> UpdatePSRAsync(int psrId, PSRInput input)
+        public async Task<PSRModel?> UpdatePSRAsync(int psrId, PSRInput input)
         {
             var psr = await _context.PSRs.FindAsync(psrId);
             if (psr == null)
             {
                 _logger.LogWarning($"PSR with ID {psrId} not found for update.");
-                throw new KeyNotFoundException("PSR not found");
+                return null;
             }
 
             psr.Name = input.Name;
