@@ -124,7 +124,7 @@ namespace MIVAZA.Services
 
                     // Header cells become the JSON keys for columns 4 onward; a blank header drops
                     // its whole column.
-                    var headers = headerRow.Cells().Select(cell => cell.GetValue<string>()?.Trim() ?? string.Empty).ToList();
+                    var headers = headerRow.Cells(false).Select(cell => cell.GetValue<string>()?.Trim() ?? string.Empty).ToList();
 
                     foreach (var row in rows)
                     {
