@@ -1,4 +1,6 @@
+using System.Net;
 using System.Net.Http.Headers;
+using System.Net.Http.Json;
 using System.Text.Json;
 using System.Security.Cryptography;
 using ClosedXML.Excel;
@@ -83,6 +85,23 @@ public static class Http
 
     public static async Task<T> Read<T>(this HttpResponseMessage response) =>
         JsonSerializer.Deserialize<T>(await response.Ok(), JsonSerializerOptions.Web)!;
+
+    /// <summary>
+    /// Creates a record, finds it in the list, updates it, reads it back, deletes it and sees it gone;
+    /// returns the record as read after the update.
+    /// </summary>
+    public static async Task<JsonElement> RoundTrip(this HttpClient client, string url, string listUrl, string idName, object create, object update)
+    {
+        var id = (await (await client.PostAsJsonAsync(url, create)).Read<JsonElement>()).GetProperty(idName).GetInt32();
+        var list = await (await client.GetAsync(listUrl)).Read<JsonElement>();
+        await (await client.PutAsJsonAsync($"{url}/{id}", update)).Ok();
+        var read = await (await client.GetAsync($"{url}/{id}")).Read<JsonElement>();
+
+        Assert.Contains(list.EnumerateArray(), item => item.GetProperty(idName).GetInt32() == id);
+        Assert.Equal(HttpStatusCode.NoContent, (await client.DeleteAsync($"{url}/{id}")).StatusCode);
+        Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync($"{url}/{id}")).StatusCode);
+        return read;
+    }
 
     /// <summary>An .xlsx workbook whose first sheet holds these rows, the first one the header.</summary>
     public static byte[] Sheet(params string[][] rows)
