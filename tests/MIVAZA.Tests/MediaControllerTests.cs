@@ -49,9 +49,12 @@ public class FtpApiFactory : ApiFactory
     protected override void Dispose(bool disposing)
     {
         base.Dispose(disposing);
-        _server.Kill();
-        _server.WaitForExit();
-        Directory.Delete(Root, true);
+        if (!_server.HasExited)
+        {
+            _server.Kill();
+            _server.WaitForExit();
+            Directory.Delete(Root, true);
+        }
     }
 }
 
