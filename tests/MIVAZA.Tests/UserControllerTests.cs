@@ -18,8 +18,9 @@ public class UserControllerTests : IClassFixture<ApiFactory>
         using (var scope = _factory.Services.CreateScope())
         {
             var company = new Company { Name = "Angkor Trading", Name_Kh = "អង្គរ" };
-            scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().Companies.Add(company);
-            await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().SaveChangesAsync();
+            var db = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+            db.Companies.Add(company);
+            await db.SaveChangesAsync();
             await scope.ServiceProvider.GetRequiredService<RoleManager<IdentityRole>>().CreateAsync(new IdentityRole("Editor"));
             var users = scope.ServiceProvider.GetRequiredService<UserManager<ApplicationUser>>();
             var user = new ApplicationUser { UserName = "sokha", Email = "sokha@example.com", FullName = "Sokha Chan", CompanyId = company.CompanyId };
