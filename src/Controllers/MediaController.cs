@@ -161,7 +161,7 @@ namespace MIVAZA.Controllers
         [ProducesResponseType(StatusCodes.Status401Unauthorized)]
         [ProducesResponseType(StatusCodes.Status404NotFound)]
         [ProducesResponseType(StatusCodes.Status500InternalServerError)]
-        public async Task<IActionResult> UpdateMedia(int id, [FromForm] MediaModel media, IFormFile file)
+        public async Task<IActionResult> UpdateMedia(int id, [FromForm] MediaModel media, IFormFile? file)
         {
             // A bad ID and invalid form data produce the same 400 message.
             if (id <= 0 || !ModelState.IsValid)

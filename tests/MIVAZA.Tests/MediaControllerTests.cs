@@ -81,6 +81,13 @@ public class MediaControllerTests : IClassFixture<FtpApiFactory>
         var firstFile = Path.Combine(_factory.Root, "uploads", $"{created.MediaId}_notes.txt");
         var firstText = File.ReadAllText(firstFile);
         var list = await (await admin.GetAsync("api/Media")).Read<List<MediaModel>>();
+        var textOnly = await admin.PutAsync($"api/Media/{created.MediaId}", new MultipartFormDataContent
+        {
+            { new StringContent("notes.txt"), "FileName" },
+            { new StringContent("text/plain"), "FileType" },
+            { new StringContent("Meeting notes"), "AltText" }
+        });
+        var textOnlyMedia = await textOnly.Read<MediaModel>();
         var updated = await (await admin.PutAsync($"api/Media/{created.MediaId}", Form("report.txt", "second", "Report"))).Read<MediaModel>();
         var read = await (await admin.GetAsync($"api/Media/{created.MediaId}")).Read<MediaModel>();
         var url = await (await admin.GetAsync($"api/Media/{created.MediaId}/url")).Ok();
@@ -90,6 +97,7 @@ public class MediaControllerTests : IClassFixture<FtpApiFactory>
 
         Assert.Equal(($"{created.MediaId}_notes.txt", "first"), (created.FileName, firstText));
         Assert.Contains(list, m => m.MediaId == created.MediaId);
+        Assert.Equal((HttpStatusCode.OK, "Meeting notes"), (textOnly.StatusCode, textOnlyMedia.AltText));
         Assert.Equal(($"{created.MediaId}_report.txt", "Report"), (updated.FileName, read.AltText));
         Assert.Equal("second", secondText);
         Assert.Equal($"{_factory.MediaBaseUrl}/{created.MediaId}_report.txt", url);
