@@ -11,6 +11,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.EntityFrameworkCore;
 using System.Linq;
 using Microsoft.Data.SqlClient;
+using System.Security.Claims;
 
 namespace MIVAZA.Controllers
 {
@@ -38,8 +39,8 @@ namespace MIVAZA.Controllers
             string defaultPsrVersion = "v1",
             int defaultUserId = 1)
         {
-            // The default PSR version and default user id are fixed at construction. Every PSR
-            // upload through this controller records the same user id.
+            // The default PSR version and default user id are fixed at construction. A PSR upload
+            // records the default user id only when the caller's token carries no user id.
             _calrazoService = calrazoService;
             _logger = logger;
             _excelParserService = excelParserService;
@@ -305,9 +306,11 @@ namespace MIVAZA.Controllers
                     return NotFound($"CALRAZO with ID {request.CalrazoId} does not exist.");
                 }
 
-                // The uploader is recorded as _defaultUserId, never as the caller's identity.
+                // The uploader is recorded as the caller's user id, or as _defaultUserId when the
+                // token carries none.
                 // Status and PSRVersion come straight from the form and are passed on unchanged.
-                await _calrazoService.AddPSRDataAsync(request.PsrFile, request.CalrazoId, request.PSRVersion, _defaultUserId, request.Status);
+                var uploaderId = int.Parse(User.FindFirstValue(ClaimTypes.NameIdentifier) ?? $"{_defaultUserId}");
+                await _calrazoService.AddPSRDataAsync(request.PsrFile, request.CalrazoId, request.PSRVersion, uploaderId, request.Status);
                 _logger.LogInformation($"Successfully processed PSR file for CALRAZO ID {request.CalrazoId}, PSRVersion {request.PSRVersion}, Status {request.Status}.");
                 return Ok("PSR data uploaded and processed successfully.");
             }

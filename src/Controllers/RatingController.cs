@@ -3,6 +3,7 @@ using MIVAZA.Services.Interfaces;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using System.Linq;
+using System.Security.Claims;
 
 namespace MIVAZA.Controllers
 {
@@ -54,7 +55,7 @@ namespace MIVAZA.Controllers
                 {
                     CountryId = model.countryId,
                     Rate = model.rate,
-                    UserId = model.userId,
+                    UserId = int.Parse(User.FindFirstValue(ClaimTypes.NameIdentifier)!),
                     Username = model.username,
                     Datetime = DateTime.UtcNow
                 };

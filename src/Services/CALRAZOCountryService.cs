@@ -59,8 +59,8 @@ namespace MIVAZA.Services
             _logger.LogInformation($"Listing CALRAZO Countries for CALRAZO ID: {calrazoId}");
             var query = _context.CALRAZOCountries.Where(c => c.CalrazoId == calrazoId);
             query = orderDirection == "DESC"
-                ? query.OrderByDescending(c => EF.Property<object>(c, orderBy))
-                : query.OrderBy(c => EF.Property<object>(c, orderBy));
+                ? query.OrderByDescending(c => EF.Property<object>(c, orderBy)).ThenBy(c => c.CalrazoCountryId)
+                : query.OrderBy(c => EF.Property<object>(c, orderBy)).ThenBy(c => c.CalrazoCountryId);
 
             return await query
                 .Skip(numOfItem * (pageNumber - 1))

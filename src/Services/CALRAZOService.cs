@@ -132,6 +132,7 @@ namespace MIVAZA.Services
                 : _context.FTAs.OrderBy(f => EF.Property<object>(f, orderBy));
 
             return await query
+                .ThenBy(f => f.CALRAZOId)
                 .Skip(numOfItem * (pageNumber - 1))
                 .Take(numOfItem)
                 .ToListAsync();

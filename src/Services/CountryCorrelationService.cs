@@ -26,11 +26,13 @@ namespace MIVAZA.Services
                 throw new ArgumentException("Excel file is required.");
             }
 
+            await using var transaction = await _context.Database.BeginTransactionAsync();
+
             // Remove existing data for this country
             var existingData = _context.CountryCorrelation.Where(c => c.CountryId == countryId);
             _context.CountryCorrelation.RemoveRange(existingData);
-            // The delete is committed before the file is parsed, so a parse or save failure leaves
-            // the country with no correlation rows at all.
+            // The delete is saved before the file is parsed, inside the transaction, so a parse or
+            // save failure rolls it back and the old rows stay.
             await _context.SaveChangesAsync();
 
 
@@ -40,6 +42,7 @@ namespace MIVAZA.Services
             // Save new data to the database
             _context.CountryCorrelation.AddRange(correlationData);
             await _context.SaveChangesAsync();
+            await transaction.CommitAsync();
         }
 
         public async Task<List<CountryCorrelation>> GetCorrelationAsync(int countryId)

@@ -46,6 +46,7 @@ namespace MIVAZA.Services
         {
             try
             {
+                await using var transaction = await _context.Database.BeginTransactionAsync();
                 // Initial database entry to generate the MediaId
                 media.CreatedAt = DateTime.UtcNow;
                 _context.Media.Add(media);
@@ -69,6 +70,7 @@ namespace MIVAZA.Services
 
                 // Update the database entry with the new filename and file type
                 await _context.SaveChangesAsync();
+                await transaction.CommitAsync();
 
                 return media;
             }
@@ -92,7 +94,6 @@ namespace MIVAZA.Services
                 }
 
                 // Update media properties
-                media.FileName = GetBaseFileName(mediaUpdateData.FileName);
                 media.AltText = mediaUpdateData.AltText;
                 media.FileType = mediaUpdateData.FileType;
                 media.Status = mediaUpdateData.Status;

@@ -66,7 +66,7 @@ namespace MIVAZA.Services
             var directories = remoteDirectory.Split('/');
 
             // Ensure that each directory in the path exists
-            var currentPath = "";
+            var currentPath = remoteDirectory.StartsWith('/') ? "" : ".";
             foreach (var dir in directories)
             {
                 if (!string.IsNullOrWhiteSpace(dir))

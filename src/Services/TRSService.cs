@@ -71,6 +71,7 @@ namespace MIVAZA.Services
                 // CreatedBy comes from int.Parse of the current user id, so a non-numeric id
                 // throws FormatException here, before any save.
                 await _context.FTATRS.AddAsync(trs);
+                await using var transaction = await _context.Database.BeginTransactionAsync();
 
                 // Save the changes so that FTATRSId gets generated
                 await _context.SaveChangesAsync();
@@ -85,6 +86,7 @@ namespace MIVAZA.Services
                 }
 
                 await _context.SaveChangesAsync();
+                await transaction.CommitAsync();
                 _logger.LogInformation($"Successfully uploaded TRS data for CALRAZO ID {calrazoId}, TRSVersion {trsVersion}, CALRAZOCountryId {calrazoCountryId}, Status {status}.");
             }
             catch (Exception ex)

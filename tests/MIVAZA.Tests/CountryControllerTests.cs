@@ -53,7 +53,7 @@ public class CountryControllerTests : IClassFixture<ApiFactory>
     }
 
     [Fact]
-    public async Task ACorrelationUploadReplacesTheEarlierSetReadingColumnsThreeAndFive()
+    public async Task ACorrelationUploadReplacesTheEarlierSetReadingColumnsThreeAndFiveAndAFailedOneKeepsIt()
     {
         string[] header = ["No", "Chapter", "New HS Code", "Description", "Old HS Code"];
         var first = Http.Sheet(header, ["1", "01", "0101.21", "Horses", "0101.10"], ["2", "01", "0101.29", "Other", "0101.90"]);
@@ -61,8 +61,10 @@ public class CountryControllerTests : IClassFixture<ApiFactory>
 
         await (await _admin.PostAsync("api/v1/country/correlation", Http.Form("MfnFile", first, ("CountryId", "4")))).Ok();
         await (await _admin.PostAsync("api/v1/country/correlation", Http.Form("MfnFile", second, ("CountryId", "4")))).Ok();
+        var notASheet = await _admin.PostAsync("api/v1/country/correlation", Http.Form("MfnFile", "no sheet"u8.ToArray(), ("CountryId", "4")));
         var set = await (await _admin.GetAsync("api/v1/country/correlation/4")).Read<List<CountryCorrelation>>();
 
+        Assert.Equal(HttpStatusCode.InternalServerError, notASheet.StatusCode);
         var row = Assert.Single(set);
         Assert.Equal(("010221", "010210"), (row.HSCode2022, row.HSCode2017));
     }

@@ -97,7 +97,7 @@ public class MediaControllerTests : IClassFixture<FtpApiFactory>
 
         Assert.Equal(($"{created.MediaId}_notes.txt", "first"), (created.FileName, firstText));
         Assert.Contains(list, m => m.MediaId == created.MediaId);
-        Assert.Equal((HttpStatusCode.OK, "Meeting notes"), (textOnly.StatusCode, textOnlyMedia.AltText));
+        Assert.Equal((HttpStatusCode.OK, "Meeting notes", created.FileName), (textOnly.StatusCode, textOnlyMedia.AltText, textOnlyMedia.FileName));
         Assert.Equal(($"{created.MediaId}_report.txt", "Report"), (updated.FileName, read.AltText));
         Assert.Equal("second", secondText);
         Assert.Equal($"{_factory.MediaBaseUrl}/{created.MediaId}_report.txt", url);

@@ -14,7 +14,7 @@ public class RatingControllerTests : IClassFixture<ApiFactory>
     public async Task AnySignedInUserRatesACountryAndItsRatingsAreListed()
     {
         var user = _factory.ClientFor(8);
-        var rating = new { countryId = 12, rate = 4, userId = 8, username = "dara" };
+        var rating = new { countryId = 12, rate = 4, userId = 9, username = "dara" };
 
         var anonymous = await _factory.CreateClient().PostAsJsonAsync("api/Rating", rating);
         await (await user.PostAsJsonAsync("api/Rating", rating)).Ok();
