@@ -506,9 +506,8 @@ namespace MIVAZA.Controllers
             try
             {
                 _logger.LogInformation($"Retrieving TRS data for CALRAZO country ID {calrazoCountryId}.");
-                // The id in the route is an CALRAZO country id and is passed as such, despite the
-                // service method's name.
-                var trsData = await _trsService.GetTRSDataByCALRAZOIdAsync(calrazoCountryId);
+                // The id in the route is a CALRAZO country id and is passed as such.
+                var trsData = await _trsService.GetTRSDataByCALRAZOCountryIdAsync(calrazoCountryId);
 
                 // As with PSR data, an empty or null TRS result is a 404 rather than an empty 200.
                 if (trsData == null || !trsData.Any())

@@ -24,7 +24,7 @@ public interface ITRSService
     /// </summary>
     /// <param name="calrazoCountryId">CALRAZO-Country ID</param>
     /// <returns>List of TRS entries with version information</returns>
-    Task<IEnumerable<CALRAZOCountryTRSResponse>> GetTRSDataByCALRAZOIdAsync(int calrazoCountryId);
+    Task<IEnumerable<CALRAZOCountryTRSResponse>> GetTRSDataByCALRAZOCountryIdAsync(int calrazoCountryId);
 
     /// <summary>
     /// Deletes TRS data by TRS ID.

@@ -98,12 +98,12 @@ namespace MIVAZA.Services
             }
         }
         /// <summary>
-        /// Despite the name, this filters by partner-country id, not agreement id. It returns every
-        /// schedule version for that country with its rows, and an empty list if none match.
+        /// Filters by partner-country id, not agreement id. It returns every schedule version for
+        /// that country with its rows, and an empty list if none match.
         /// </summary>
-        public async Task<IEnumerable<CALRAZOCountryTRSResponse>> GetTRSDataByCALRAZOIdAsync(int calrazoCountryId)
+        public async Task<IEnumerable<CALRAZOCountryTRSResponse>> GetTRSDataByCALRAZOCountryIdAsync(int calrazoCountryId)
         {
-            List<CALRAZOCountryTRSResponse> calrazoTrs = await _context.FTATRS
+            return await _context.FTATRS
                 .Where(trs => trs.CALRAZOCountryId == calrazoCountryId)
                 .Select(trs => new CALRAZOCountryTRSResponse
                 {
@@ -123,7 +123,6 @@ namespace MIVAZA.Services
                     CreatedBy = trs.CreatedBy
                 })
                 .ToListAsync();
-            return calrazoTrs;
         }
         /// <summary>
         /// Deletes a single data row by its own key, not a whole schedule. Returns false when the
