@@ -602,7 +602,7 @@ namespace MIVAZA.Controllers
             {
                 _logger.LogError(ex, "Error occurred while searching HS codes for CountryId={CountryId}, HSCode={searchKey}.",
                     request.CountryId, request.searchKey);
-                return StatusCode(500, new { error = "An internal server error occurred while searching HS codes.", details = ex.Message });
+                return StatusCode(StatusCodes.Status500InternalServerError, new { error = "An internal server error occurred while searching HS codes.", details = ex.Message });
             }
         }
 
@@ -638,7 +638,7 @@ namespace MIVAZA.Controllers
             catch (Exception ex)
             {
                 _logger.LogError(ex, "Error occurred while searching FTAs for countryId={countryId}, HSCode={searchKey}.", request.countryId, request.searchKey);
-                return StatusCode(500, new { error = "An internal server error occurred while searching FTAs.", details = ex.Message });
+                return StatusCode(StatusCodes.Status500InternalServerError, new { error = "An internal server error occurred while searching FTAs.", details = ex.Message });
             }
         }
 

@@ -73,7 +73,7 @@ namespace MIVAZA.Controllers
         /// Get all language entries.
         /// </summary>
         /// <returns>List of language entries.</returns>
-        [HttpGetAttribute("languages")]
+        [HttpGet("languages")]
         [ProducesResponseType(StatusCodes.Status200OK)]
         [ProducesResponseType(StatusCodes.Status404NotFound)]
         [ProducesResponseType(StatusCodes.Status400BadRequest)]
@@ -109,7 +109,7 @@ namespace MIVAZA.Controllers
         /// </summary>
         /// <param name="languageId">The LanguageId of the entry.</param>
         /// <returns>The language entry.</returns>
-        [HttpGetAttribute("languages/{languageId}")]
+        [HttpGet("languages/{languageId}")]
         [ProducesResponseType(StatusCodes.Status200OK)]
         [ProducesResponseType(StatusCodes.Status404NotFound)]
         [ProducesResponseType(StatusCodes.Status400BadRequest)]

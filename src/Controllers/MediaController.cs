@@ -268,7 +268,8 @@ namespace MIVAZA.Controllers
             try
             {
                 // Only the three accepted size strings ever reach the service.
-                _logger.LogInformation("Fetching URL for media item with ID: {MediaId} and size: {Size}", id, size); var mediaUrl = await _mediaService.GetMediaUrlAsync(id, size);
+                _logger.LogInformation("Fetching URL for media item with ID: {MediaId} and size: {Size}", id, size);
+                var mediaUrl = await _mediaService.GetMediaUrlAsync(id, size);
                 // Null covers both an unknown item and a size with no stored version, so the 404
                 // text names both possibilities.
                 if (mediaUrl == null)

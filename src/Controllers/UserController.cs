@@ -34,8 +34,8 @@ namespace MIVAZA.Controllers
         /// </summary>
         /// <returns>Returns a list of users with their associated company information.</returns>
         [HttpGet]
-        [ProducesResponseType(200)]
-        [ProducesResponseType(500)]
+        [ProducesResponseType(StatusCodes.Status200OK)]
+        [ProducesResponseType(StatusCodes.Status500InternalServerError)]
         public async Task<IActionResult> GetAllUsers()
         {
             try
@@ -70,7 +70,7 @@ namespace MIVAZA.Controllers
             catch (Exception ex)
             {
                 _logger.LogError(ex, "An error occurred while retrieving users.");
-                return StatusCode(500, new { message = "An error occurred while retrieving users." });
+                return StatusCode(StatusCodes.Status500InternalServerError, new { message = "An error occurred while retrieving users." });
             }
         }
     }
