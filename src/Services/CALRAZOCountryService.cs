@@ -47,11 +47,9 @@ namespace MIVAZA.Services
         public async Task<CALRAZOCountryModel> GetCALRAZOCountryByIdAsync(int calrazoCountryId)
         {
             _logger.LogInformation($"Fetching CALRAZO Country with ID: {calrazoCountryId}");
-            var calrazoCountry = await _context.CALRAZOCountries
-                .FindAsync(calrazoCountryId);
-
             // Returns null when no row has this id.
-            return calrazoCountry;
+            return await _context.CALRAZOCountries
+                .FindAsync(calrazoCountryId);
         }
 
         public async Task<IEnumerable<CALRAZOCountryModel>> ListCALRAZOCountriesAsync(int calrazoId, int numOfItem, int pageNumber, string orderBy, string orderDirection)

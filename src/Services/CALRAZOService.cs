@@ -55,11 +55,11 @@ namespace MIVAZA.Services
             var calrazo = await _context.FTAs.FindAsync(calrazoId);
             if (calrazo != null && calrazo.DetailsJson != null)
             {
-                if (calrazo.DetailsJson.TryGetValue("Agreements", out var agreementsJson))
+                if (calrazo.DetailsJson.TryGetValue("Agreements", out _))
                 {
                     _logger.LogInformation($"Agreements found in Details for CALRAZO ID: {calrazoId}");
                 }
-                if (calrazo.DetailsJson.TryGetValue("CertificateProvisions", out var certJson))
+                if (calrazo.DetailsJson.TryGetValue("CertificateProvisions", out _))
                 {
                     _logger.LogInformation($"Certificate Provisions found in Details for CALRAZO ID: {calrazoId}");
                 }

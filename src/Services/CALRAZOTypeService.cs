@@ -24,15 +24,13 @@ namespace MIVAZA.Services
         public async Task<IEnumerable<CALRAZOType>> ListCALRAZOTypesAsync()
         {
             _logger.LogInformation("Retrieving list of CALRAZO types.");
-            var calrazoTypes = await _context.CALRAZOTypes.ToListAsync();
-            return calrazoTypes;
+            return await _context.CALRAZOTypes.ToListAsync();
         }
 
         public async Task<CALRAZOType?> GetCALRAZOTypeByIdAsync(int calrazoTypeId)
         {
             _logger.LogInformation($"Fetching CALRAZO type with ID: {calrazoTypeId}");
-            var calrazoType = await _context.CALRAZOTypes.FindAsync(calrazoTypeId);
-            return calrazoType;
+            return await _context.CALRAZOTypes.FindAsync(calrazoTypeId);
         }
 
         public async Task<CALRAZOType> CreateCALRAZOTypeAsync(CALRAZOTypeInput input)

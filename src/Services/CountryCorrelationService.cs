@@ -49,11 +49,9 @@ namespace MIVAZA.Services
         {
             // The query runs synchronously with ToList; Task.FromResult only wraps the finished
             // list.
-            var correlations = await Task.FromResult(
+            return await Task.FromResult(
                 _context.CountryCorrelation.Where(c => c.CountryId == countryId).ToList()
             );
-
-            return correlations;
         }
 
     }

@@ -36,8 +36,7 @@ namespace MIVAZA.Services
         {
             _logger.LogInformation("Retrieving all countries from the database.");
 
-            var countries = await _context.Countries.ToListAsync();
-            return countries;
+            return await _context.Countries.ToListAsync();
         }
 
         public async Task<CountryResponse> GetCountryByIdAsync(int countryId)
@@ -153,12 +152,10 @@ namespace MIVAZA.Services
         public async Task<IEnumerable<CountryMFN>> GetMFNByCountryIdAsync(int countryId)
         {
             // Query the CountryMFNs table and include CountyMFNData
-            var mfnRecords = await _context.CountryMFNs
+            return await _context.CountryMFNs
                 .Include(mfn => mfn.CountyMFNData) // Eager load CountyMFNData
                 .Where(mfn => mfn.CountryId == countryId)
                 .ToListAsync();
-
-            return mfnRecords;
         }
 
         public async Task<bool> DeleteMFNAsync(int countryMFNId)

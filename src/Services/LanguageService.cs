@@ -29,8 +29,7 @@ namespace MIVAZA.Services
         public async Task<IEnumerable<LanguageModel>> GetAllLanguagesAsync()
         {
             _logger.LogInformation("Retrieving all languages.");
-            var languages = await _context.Languages.ToListAsync();
-            return languages;
+            return await _context.Languages.ToListAsync();
         }
 
         public async Task<LanguageModel> GetLanguageByIdAsync(int languageId)

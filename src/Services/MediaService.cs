@@ -32,8 +32,7 @@ namespace MIVAZA.Services
         public async Task<IEnumerable<MediaModel>> GetAllMediaAsync()
         {
             _logger.LogInformation("Retrieving all media items.");
-            var mediaItems = await _context.Media.ToListAsync();
-            return mediaItems;
+            return await _context.Media.ToListAsync();
         }
 
         public async Task<MediaModel> GetMediaByIdAsync(int mediaId)
@@ -171,8 +170,7 @@ namespace MIVAZA.Services
             string baseUrl = _configuration.GetValue<string>("MediaBaseUrl");
 
             // Construct the URL using the generic file name
-            string url = $"{baseUrl}/{media.FileName}";
-            return url;
+            return $"{baseUrl}/{media.FileName}";
         }
 
         private static string GetBaseFileName(string name)

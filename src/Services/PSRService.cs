@@ -24,8 +24,7 @@ namespace MIVAZA.Services
         public async Task<IEnumerable<PSRModel>> ListPSRsAsync()
         {
             _logger.LogInformation("Retrieving list of PSRs.");
-            var psrs = await _context.PSRs.ToListAsync();
-            return psrs;
+            return await _context.PSRs.ToListAsync();
         }
 
         public async Task<PSRModel> GetPSRByIdAsync(int psrId)
