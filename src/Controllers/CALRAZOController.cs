@@ -91,7 +91,7 @@ namespace MIVAZA.Controllers
         }
 
         /// <summary>
-        /// Retrieves an CALRAZO by its ID.
+        /// Retrieves a CALRAZO by its ID.
         /// </summary>
         /// <param name="calrazoId">The ID of the CALRAZO to retrieve.</param>
         /// <returns>The CALRAZO record or an error message.</returns>
@@ -216,7 +216,7 @@ namespace MIVAZA.Controllers
         }
 
         /// <summary>
-        /// Deletes an CALRAZO record by its ID.
+        /// Deletes a CALRAZO record by its ID.
         /// </summary>
         [HttpDelete("{calrazoId:int}")]
         [Authorize(Roles = "Admin,Editor")]
@@ -783,7 +783,7 @@ namespace MIVAZA.Controllers
             try
             {
                 _logger.LogInformation($"Retrieving Rules of Origin for CALRAZO ID {calrazoId}.");
-                // An CALRAZO with no rules gives 200 with an empty list. This action never returns
+                // A CALRAZO with no rules gives 200 with an empty list. This action never returns
                 // 404, even when the CALRAZO does not exist.
                 var rooList = await _calrazoService.GetRulesOfOriginByCALRAZOIdAsync(calrazoId);
                 _logger.LogInformation($"Successfully retrieved {rooList.Count()} Rules of Origin for CALRAZO ID {calrazoId}.");

@@ -76,28 +76,28 @@ namespace MIVAZA.Controllers
             // before the service is called.
             if (calrazoCountryId <= 0)
             {
-                _logger.LogWarning("Invalid CALRAZOCountry ID provided: {CALRAZOId}", calrazoCountryId);
+                _logger.LogWarning("Invalid CALRAZOCountry ID provided: {CALRAZOCountryId}", calrazoCountryId);
                 return BadRequest("Invalid CALRAZOCountry ID.");
             }
 
             try
             {
-                _logger.LogInformation("Fetching CALRAZOCountry entry with ID: {CALRAZOId}", calrazoCountryId);
+                _logger.LogInformation("Fetching CALRAZOCountry entry with ID: {CALRAZOCountryId}", calrazoCountryId);
                 var calrazoCountry = await _calrazoCountryService.GetCALRAZOCountryByIdAsync(calrazoCountryId);
                 // A null result from the service is the only signal for "not found" and maps to
                 // 404; any other failure arrives as an exception.
                 if (calrazoCountry == null)
                 {
-                    _logger.LogWarning("No CALRAZOCountry entry found for ID: {CALRAZOId}", calrazoCountryId);
+                    _logger.LogWarning("No CALRAZOCountry entry found for ID: {CALRAZOCountryId}", calrazoCountryId);
                     return NotFound($"No CALRAZOCountry entry found for ID: {calrazoCountryId}.");
                 }
 
-                _logger.LogInformation("Successfully retrieved CALRAZOCountry entry with ID: {CALRAZOId}", calrazoCountryId);
+                _logger.LogInformation("Successfully retrieved CALRAZOCountry entry with ID: {CALRAZOCountryId}", calrazoCountryId);
                 return Ok(calrazoCountry);
             }
             catch (Exception ex)
             {
-                _logger.LogError(ex, "An error occurred while fetching CALRAZOCountry entry with ID: {CALRAZOId}", calrazoCountryId);
+                _logger.LogError(ex, "An error occurred while fetching CALRAZOCountry entry with ID: {CALRAZOCountryId}", calrazoCountryId);
                 return StatusCode(StatusCodes.Status500InternalServerError, "An internal server error occurred.");
             }
         }
@@ -160,30 +160,30 @@ namespace MIVAZA.Controllers
         {
             if (!ModelState.IsValid)
             {
-                _logger.LogWarning("Invalid input data provided for updating CALRAZOCountry with ID: {CALRAZOId}", calrazoCountryId);
+                _logger.LogWarning("Invalid input data provided for updating CALRAZOCountry with ID: {CALRAZOCountryId}", calrazoCountryId);
                 return BadRequest(ModelState);
             }
 
             try
             {
-                _logger.LogInformation("Updating CALRAZOCountry entry with ID: {CALRAZOId}", calrazoCountryId);
+                _logger.LogInformation("Updating CALRAZOCountry entry with ID: {CALRAZOCountryId}", calrazoCountryId);
                 // Unlike Get and Delete, the id is not checked for being positive first; a
                 // non-positive id reaches the service and normally comes back as null, giving 404.
                 var updatedCALRAZOCountry = await _calrazoCountryService.UpdateCALRAZOCountryAsync(calrazoCountryId, input);
                 if (updatedCALRAZOCountry == null)
                 {
-                    _logger.LogWarning("CALRAZOCountry entry with ID: {CALRAZOId} not found.", calrazoCountryId);
+                    _logger.LogWarning("CALRAZOCountry entry with ID: {CALRAZOCountryId} not found.", calrazoCountryId);
                     // The not-found body here is a JSON object with a message, whereas
                     // GetCALRAZOCountryById returns a plain string.
                     return NotFound(new { message = "CALRAZOCountry not found" });
                 }
 
-                _logger.LogInformation("Successfully updated CALRAZOCountry entry with ID: {CALRAZOId}", calrazoCountryId);
+                _logger.LogInformation("Successfully updated CALRAZOCountry entry with ID: {CALRAZOCountryId}", calrazoCountryId);
                 return Ok(updatedCALRAZOCountry);
             }
             catch (Exception ex)
             {
-                _logger.LogError(ex, "An error occurred while updating CALRAZOCountry entry with ID: {CALRAZOId}", calrazoCountryId);
+                _logger.LogError(ex, "An error occurred while updating CALRAZOCountry entry with ID: {CALRAZOCountryId}", calrazoCountryId);
                 return StatusCode(StatusCodes.Status500InternalServerError, "An internal server error occurred.");
             }
         }
@@ -202,28 +202,28 @@ namespace MIVAZA.Controllers
         {
             if (calrazoCountryId <= 0)
             {
-                _logger.LogWarning("Invalid CALRAZOCountry ID provided for deletion: {CALRAZOId}", calrazoCountryId);
+                _logger.LogWarning("Invalid CALRAZOCountry ID provided for deletion: {CALRAZOCountryId}", calrazoCountryId);
                 return BadRequest("Invalid CALRAZOCountry ID.");
             }
 
             try
             {
-                _logger.LogInformation("Attempting to delete CALRAZOCountry entry with ID: {CALRAZOId}", calrazoCountryId);
+                _logger.LogInformation("Attempting to delete CALRAZOCountry entry with ID: {CALRAZOCountryId}", calrazoCountryId);
                 var isDeleted = await _calrazoCountryService.DeleteCALRAZOCountryAsync(calrazoCountryId);
                 // A false result means nothing was removed and is reported as 404; only true gives
                 // 204 with no body.
                 if (!isDeleted)
                 {
-                    _logger.LogWarning("CALRAZOCountry entry with ID: {CALRAZOId} not found.", calrazoCountryId);
+                    _logger.LogWarning("CALRAZOCountry entry with ID: {CALRAZOCountryId} not found.", calrazoCountryId);
                     return NotFound(new { message = "CALRAZOCountry not found" });
                 }
 
-                _logger.LogInformation("Successfully deleted CALRAZOCountry entry with ID: {CALRAZOId}", calrazoCountryId);
+                _logger.LogInformation("Successfully deleted CALRAZOCountry entry with ID: {CALRAZOCountryId}", calrazoCountryId);
                 return NoContent();
             }
             catch (Exception ex)
             {
-                _logger.LogError(ex, "An error occurred while deleting CALRAZOCountry entry with ID: {CALRAZOId}", calrazoCountryId);
+                _logger.LogError(ex, "An error occurred while deleting CALRAZOCountry entry with ID: {CALRAZOCountryId}", calrazoCountryId);
                 return StatusCode(StatusCodes.Status500InternalServerError, "An internal server error occurred.");
             }
         }

@@ -5,7 +5,7 @@ using System.ComponentModel.DataAnnotations;
 namespace MIVAZA.Models
 {
     /// <summary>
-    /// One PSR upload for an CALRAZO; its parsed rows hang off FTAPSRData. Status is free text of at
+    /// One PSR upload for a CALRAZO; its parsed rows hang off FTAPSRData. Status is free text of at
     /// most 50 characters and starts as "active".
     /// </summary>
     public class FTAPSR

@@ -3,7 +3,7 @@ using System.ComponentModel.DataAnnotations;
 namespace MIVAZA.Models
 {
     /// <summary>
-    /// One tariff schedule upload, scoped to an CALRAZO and an CALRAZO country. Unlike FTAPSR, CreatedAt
+    /// One tariff schedule upload, scoped to a CALRAZO and a CALRAZO country. Unlike FTAPSR, CreatedAt
     /// gets no default and starts at the minimum date.
     /// </summary>
     public class FTATRS
